@@ -139,12 +139,13 @@ static unsigned short ratio(long long comp, long long orig)
     return orig ? comp * 1000 / orig : 0;
 }
 
-static void dos(time_t t, unsigned short *date, unsigned short *tm)
+/* The MS-DOS date in the high word and time in the low word, in local time. */
+static unsigned int dos(time_t t)
 {
     struct tm l;
     localtime_r(&t, &l);
-    *date = (l.tm_year - 80) << 9 | (l.tm_mon + 1) << 5 | l.tm_mday;
-    *tm = l.tm_hour << 11 | l.tm_min << 5 | l.tm_sec / 2;
+    return ((l.tm_year - 80) << 9 | (l.tm_mon + 1) << 5 | l.tm_mday) << 16 |
+           l.tm_hour << 11 | l.tm_min << 5 | l.tm_sec / 2;
 }
 
 static long long filetime(time_t t, long ns)
@@ -351,7 +352,8 @@ int CaldFindNext(void *p, INDIVIDUALINFO *info)
     i->dwCompressedSize = h->csize;
     i->uOSType = 2;
     i->wRatio = ratio(h->csize, h->size);
-    dos(h->t[0], &i->wDate, &i->wTime);
+    i->wDate = dos(h->t[0]) >> 16;
+    i->wTime = dos(h->t[0]);
     copy(i->szFileName, sizeof i->szFileName, archive_entry_pathname(e));
     snprintf(i->szAttribute, sizeof i->szAttribute, "%c%c%c",
              h->attr & 0x01 ? 'R' : '-', h->attr & 0x10 ? 'D' : '-', h->attr & 0x20 ? 'A' : '-');
@@ -433,6 +435,8 @@ ARC(unsigned int, CaldGetArcCompressedSize, h->comp)
 ARC(unsigned int, CaldGetArcReadSize, h->a ? archive_filter_bytes(h->a, -1) : 0)
 ARC(int, CaldGetArcRatio, ratio(h->comp, h->orig))
 ARC(int, CaldGetArcOSType, 2)
+ARC(int, CaldGetArcDate, dos(h->st.st_mtime) >> 16)
+ARC(int, CaldGetArcTime, dos(h->st.st_mtime) & 0xFFFF)
 ARC_EX(CaldGetArcFileSizeEx, h->st.st_size)
 ARC_EX(CaldGetArcOriginalSizeEx, h->orig)
 ARC_EX(CaldGetArcCompressedSizeEx, h->comp)
@@ -440,24 +444,6 @@ ARC_EX(CaldGetArcReadSizeEx, h->a ? archive_filter_bytes(h->a, -1) : 0)
 ARC_EX(CaldGetArcWriteTimeEx, filetime(h->st.st_mtim.tv_sec, h->st.st_mtim.tv_nsec))
 ARC_EX(CaldGetArcCreateTimeEx, filetime(h->st.st_ctim.tv_sec, h->st.st_ctim.tv_nsec))
 ARC_EX(CaldGetArcAccessTimeEx, filetime(h->st.st_atim.tv_sec, h->st.st_atim.tv_nsec))
-
-int CaldGetArcDate(void *p)
-{
-    harc *h = find(p);
-    unsigned short date, tm;
-    if (!h) return -1;
-    dos(h->st.st_mtime, &date, &tm);
-    return date;
-}
-
-int CaldGetArcTime(void *p)
-{
-    harc *h = find(p);
-    unsigned short date, tm;
-    if (!h) return -1;
-    dos(h->st.st_mtime, &date, &tm);
-    return tm;
-}
 
 int CaldIsSFXFile(void *p)
 {
