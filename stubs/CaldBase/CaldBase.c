@@ -106,7 +106,7 @@ static struct archive *wr(const char *path)
 {
     struct archive *w = archive_write_new();
     dlls[selected].format(w);
-    if (path && archive_write_open_filename(w, path) == ARCHIVE_OK) return w;
+    if (archive_write_open_filename(w, path) == ARCHIVE_OK) return w;
     archive_write_free(w);
     return NULL;
 }
@@ -221,7 +221,7 @@ int Cald(void *hwnd, const char *cmdline, char *out, unsigned int size)
     struct archive *a = NULL;
     running = called = 1;
     if (argc > 2 && *argv[2] && strchr("/\\", argv[2][strlen(argv[2]) - 1])) folder = argv[first++];
-    if (!letter || (letter != dlls[selected].add && letter != dlls[selected].extract && letter != dlls[selected].list))
+    if (letter != dlls[selected].add && letter != dlls[selected].extract && letter != dlls[selected].list)
         r = ERROR_COMMAND;
     else if (letter == dlls[selected].add)
         r = argc > 1 ? add(argv[1], argv + 2, argc - 2, o) : ERROR_ARC_OPEN;
