@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Text;
 using Archiver.Cald;
@@ -21,6 +22,22 @@ namespace UnDllerNet.Tests
             Assert.False(File.Exists("out/two words.txt"));
             Exec("a t.zip missing.txt", 0x800D);
             Exec("x t.zip", 0x801C);
+        }
+
+        [Fact]
+        public void ExecAndCloseArchiveReportFailureWithoutTheLibrary()
+        {
+            // A child process that can't find the library; this one already has it loaded.
+            ProcessStartInfo start = new ProcessStartInfo("csharp", "-r:" + typeof(CaldBase).Assembly.Location + " -e '" +
+                "var c = new Archiver.Cald.CaldBase(); var o = new System.Text.StringBuilder(64);" +
+                "print(c.Exec(System.IntPtr.Zero, \"l t.zip\", o, 64) + \" \" + c.CloseArchive(System.IntPtr.Zero));'");
+            start.UseShellExecute = false;
+            start.RedirectStandardOutput = true;
+            start.EnvironmentVariables.Remove("LD_LIBRARY_PATH");
+            using (Process child = Process.Start(start))
+            {
+                Assert.Equal("-1 -1", child.StandardOutput.ReadToEnd().Trim());
+            }
         }
 
         [Fact]

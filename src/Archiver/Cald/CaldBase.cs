@@ -233,7 +233,7 @@ namespace Archiver.Cald
 
                 return ret;
             }
-            catch { return 0; }
+            catch { return -1; }
         }
         public bool GetCursorMode()
         {
@@ -360,7 +360,7 @@ namespace Archiver.Cald
         public int CloseArchive(IntPtr harc)
         {
             try { return CaldBase.CaldCloseArchive(harc); }
-            catch { return 0; }
+            catch { return -1; }
         }
         /// <summary>
         /// Starts the entry walk; subinfo is overwritten with the first matching entry. -1 is also
