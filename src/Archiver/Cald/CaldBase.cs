@@ -183,7 +183,7 @@ namespace Archiver.Cald
             FileName = FileName.Trim('"');
             // Any nonzero result counts as a valid archive; a load or entry-point failure of the
             // DLL is also reported as false.
-            try { return (CaldBase.CaldCheckArchive(FileName, Mode) == 0 ? false : true); }
+            try { return CaldBase.CaldCheckArchive(FileName, Mode) != 0; }
             catch { return false; }
         }
 
