@@ -345,13 +345,13 @@ namespace Archiver.Cald
         {
             FileName = FileName.Trim('"');
             try { return CaldBase.CaldOpenArchive(hwnd, FileName, Mode); }
-            catch { return (IntPtr)0; }
+            catch { return IntPtr.Zero; }
         }
         public IntPtr OpenArchive2(IntPtr hwnd, string FileName, uint Mode, string Option)
         {
             FileName = FileName.Trim('"');
             try { return CaldBase.CaldOpenArchive2(hwnd, FileName, Mode, Option); }
-            catch { return (IntPtr)0; }
+            catch { return IntPtr.Zero; }
         }
         /// <summary>
         /// Every handle from OpenArchive or OpenArchive2 should reach this once, after the last
